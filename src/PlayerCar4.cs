@@ -152,9 +152,8 @@ public class PlayerCar4 : MonoBehaviour
                 }
 
                 yield return StartCoroutine(GoToNextPosition(nextTargetWaypoint));
-                // This last step skips CheckIfItTheLapHasFinished, so reaching the lap end here
-                // does not park the car until a later step.
                 step++;
+                yield return StartCoroutine(CheckIfItTheLapHasFinished());
                 
                 yield return StartCoroutine(TurnToFace(waypoints[(nextTargetIndex + 1) % waypoints.Length]));
 

@@ -174,4 +174,11 @@ public class GameTests
         Assert.Equal(new[] { "Board", "GameStart" }, SceneManager.loadedScenes);
     }
 
+    [Fact]
+    public void LapCompletedOnTheLastStepOfAPassingTurnParksTheCar()
+    {
+        SpinAndRun(9, 10, 3);
+
+        AssertParked(board.cars[0], 0);
+    }
 }
