@@ -180,7 +180,6 @@ public class PlayerCar4 : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
             TurnLightOff();
             CallTheNextPlayer();
-            ShowWheelButton();
         }
             
         
@@ -227,7 +226,11 @@ public class PlayerCar4 : MonoBehaviour
         // is complete.
         if (step > waypoints.Length - 1)
         {
-            nextWaypointObject.GetComponent<Waypoint>().isOcupied = false;
+            // While the car hops past occupied squares, the next square may be held by another car.
+            if (transform.position == nextTargetWaypoint)
+            {
+                nextWaypointObject.GetComponent<Waypoint>().isOcupied = false;
+            }
             SoundManager._instance.PlayAudio(SoundManager._instance.playerDiaClip, 1f);
             yield return StartCoroutine(GoToBoyxAndParkTheCar());
             // This stops every coroutine on this car, including PlayerTurnMovement, so the rest of
@@ -268,7 +271,6 @@ public class PlayerCar4 : MonoBehaviour
 
     void FinishTurn()
     {
-        ShowWheelButton();
         TurnLightOff();
         nextWaypointObject.GetComponent<Waypoint>().isOcupied = true;
     }

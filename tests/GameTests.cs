@@ -45,7 +45,7 @@ public class GameTests
         Assert.Equal(3, Played(board.soundManager.playerMotor));
         Assert.NotEqual(0, red.transform.eulerAngles.y);
         Assert.False(Board.LightIsOn(red));
-        Assert.Contains("Red OnCallNextPlayer", board.events);
+        Assert.Equal(new[] { "Red OnCallNextPlayer" }, board.events);
     }
 
     [Fact]
@@ -75,7 +75,7 @@ public class GameTests
 
         Assert.Equal("square 0", board.Place(red));
         Assert.False(Board.LightIsOn(red));
-        Assert.Contains("Red OnCallNextPlayer", board.events);
+        Assert.Equal(new[] { "Red OnCallNextPlayer" }, board.events);
         Assert.Equal(0, Played(board.soundManager.playerMotor));
     }
 
@@ -180,5 +180,16 @@ public class GameTests
         SpinAndRun(9, 10, 3);
 
         AssertParked(board.cars[0], 0);
+    }
+
+    [Fact]
+    public void LapCompletedWhileHoppingLeavesTheSquareAheadToItsCar()
+    {
+        SpinAndRun(10, 11);
+        board.squares[1].isOcupied = true;
+        SpinAndRun(4);
+
+        AssertParked(board.cars[0], 0);
+        Assert.True(board.squares[1].isOcupied);
     }
 }
