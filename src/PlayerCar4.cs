@@ -232,7 +232,7 @@ public class PlayerCar4 : MonoBehaviour
                 nextWaypointObject.GetComponent<Waypoint>().isOcupied = false;
             }
             SoundManager._instance.PlayAudio(SoundManager._instance.playerDiaClip, 1f);
-            yield return StartCoroutine(GoToBoyxAndParkTheCar());
+            yield return StartCoroutine(GoToBoxAndParkTheCar());
             // This stops every coroutine on this car, including PlayerTurnMovement, so the rest of
             // the turn after parking never runs.
             StopAllCoroutines();
@@ -278,7 +278,7 @@ public class PlayerCar4 : MonoBehaviour
 
 
 
-    IEnumerator GoToBoyxAndParkTheCar()
+    IEnumerator GoToBoxAndParkTheCar()
     {
         // If every box is occupied, boxToPark keeps its previous value, which is null on the first
         // lap.
