@@ -286,7 +286,7 @@ public class PlayerCar4 : MonoBehaviour
         {
             if (boxStation[i].GetComponent<Waypoint>().isOcupied == false)
             {
-                boxToPark = boxStation[i].gameObject;
+                boxToPark = boxStation[i];
                 break;
             }
         }

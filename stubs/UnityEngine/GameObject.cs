@@ -16,11 +16,6 @@ public class GameObject
         transform = AddComponent<Transform>();
     }
 
-    public GameObject gameObject
-    {
-        get { return this; }
-    }
-
     public bool activeSelf { get; private set; } = true;
 
     public void SetActive(bool value)
