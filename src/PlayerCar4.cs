@@ -19,7 +19,7 @@ public class PlayerCar4 : MonoBehaviour
     private IEnumerator currentMoveCoroutine;
     private int nextTargetIndex;
     private int totalConsecutivesEmptySteps = 0;
-    private int totalSteps2 = 0;
+    private int totalStepsPastOccupied = 0;
     int step;
     private int totalSteps;
 
@@ -60,37 +60,37 @@ public class PlayerCar4 : MonoBehaviour
     /// <summary>
     /// Counts the squares ahead in three parts: totalSteps is the farthest free square within
     /// reach, totalConsecutivesEmptySteps is the free run before the first occupied square, and
-    /// totalSteps2 is the part after that run.
+    /// totalStepsPastOccupied is the part after that run.
     /// </summary>
     void SetFinalTurnWaypoint(int score)
     {
-        totalSteps2 = 0;
+        totalStepsPastOccupied = 0;
         totalConsecutivesEmptySteps = 0;
-        bool add = false;
+        bool occupiedFound = false;
 
         totalSteps = 0;
         // The loop bound reads GameController._instance.score, not the score parameter. Example:
         // score 4 with square 2 occupied gives totalSteps 4 and totalConsecutivesEmptySteps 1, so
-        // totalSteps2 is 3.
+        // totalStepsPastOccupied is 3.
         for (int i = 1; i < GameController._instance.score + 1; i++)
         {
             if (waypointsObjects[(nextTargetIndex + i) % waypoints.Length].GetComponent<Waypoint>().isOcupied == false)
             {
                 totalSteps = i;
-                if (add == false)
+                if (occupiedFound == false)
                 {
                     totalConsecutivesEmptySteps = i;
                 }
             }
             else
             {
-                add = true;
+                occupiedFound = true;
             }
         }
 
-        // A positive totalSteps2 means an occupied square lies on the path, so the car has to
-        // drive around it with the offset positions.
-        totalSteps2 = totalSteps - totalConsecutivesEmptySteps;
+        // A positive totalStepsPastOccupied means an occupied square lies on the path, so the car has
+        // to drive around it with the offset positions.
+        totalStepsPastOccupied = totalSteps - totalConsecutivesEmptySteps;
     }
 
     public void MovePlayer(int score)
@@ -122,7 +122,7 @@ public class PlayerCar4 : MonoBehaviour
 
             // This branch covers the case where the car passes occupied squares: a plain run, a
             // sidestep to offset 1, hops along offset 2, then the final square.
-            if (totalSteps2 > 0)
+            if (totalStepsPastOccupied > 0)
             {
                 for (int i = 0; i < totalConsecutivesEmptySteps; i++)
                 {
@@ -139,9 +139,9 @@ public class PlayerCar4 : MonoBehaviour
                 yield return StartCoroutine(GoToNextPosition(nextWaypointObject.GetComponent<Waypoint>().playerOffsetPos1.transform.position));
                
 
-                // There is one fewer hop than totalSteps2 because the last square is reached
-                // directly after the loop.
-                for (int i = 0; i < totalSteps2 - 1; i++)
+                // There is one fewer hop than totalStepsPastOccupied because the last square is
+                // reached directly after the loop.
+                for (int i = 0; i < totalStepsPastOccupied - 1; i++)
                 {
                     isFirstTurn = false;
                     yield return StartCoroutine(GoToNextPosition(nextWaypointObject.GetComponent<Waypoint>().playerOffsetPos2.transform.position));
