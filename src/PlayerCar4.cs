@@ -315,7 +315,7 @@ public class PlayerCar4 : MonoBehaviour
     /// </summary>
     public IEnumerator FinishLapAndPark()
     {
-        for (int i = 0; step < waypoints.Length; i++)
+        while (step < waypoints.Length)
         {
             SetNextTargetWaypoint();
             yield return StartCoroutine(GoToNextPosition(nextTargetWaypoint));
